@@ -1,12 +1,5 @@
 namespace TELDEDOR.HostTools.Common.Controls
 {
-  public enum ButtonId
-  {
-    None,
-    Up,
-    Down,
-  }
-
   public enum Radix
   {
     Binary = 2,

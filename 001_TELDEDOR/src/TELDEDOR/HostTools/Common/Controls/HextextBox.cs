@@ -587,7 +587,7 @@ namespace TELDEDOR.HostTools.Common.Controls
             {
                 if (this.mVScrollBarVisibility == value) { return; }
                 this.mVScrollBarVisibility = value;
-                if (this.mVScrollBarVisibility == ScrollBarVisibility.None)
+                if (this.mVScrollBarVisibility == ScrollBarVisibility.Never)
                 {
                     this.Controls.Remove(this.mVScrollBar);
                 }
@@ -1414,7 +1414,7 @@ namespace TELDEDOR.HostTools.Common.Controls
                     mVScrollBar.Maximum = rowCount;
                     mVScrollBar.LargeChange = mRowCount;
                     mVScrollBar.Enabled = true;
-                    if (mVScrollBarVisibility != ScrollBarVisibility.None)
+                    if (mVScrollBarVisibility != ScrollBarVisibility.Never)
                     {
                         // In Automatic mode the bar appears only when the data has at least as
                         // many rows as fit on screen.
@@ -1796,7 +1796,7 @@ namespace TELDEDOR.HostTools.Common.Controls
 
             // The scroll bar's width is reserved whenever its visibility is not None, even while
             // Automatic mode has it hidden.
-            if (this.mVScrollBarVisibility != ScrollBarVisibility.None)
+            if (this.mVScrollBarVisibility != ScrollBarVisibility.Never)
                 this.mInternalClientRectangle.Width -= this.mVScrollBar.Width;
 
             // The enum value of ElementsDisplayedPerLine is used directly as the column count. A
@@ -1873,7 +1873,7 @@ namespace TELDEDOR.HostTools.Common.Controls
             this.mSuggestedSize.Width += this.mRowHeaderRectangle.Width;
             this.mSuggestedSize.Width += this.mHexViewRectangle.Width;
             this.mSuggestedSize.Width += this.mTextViewRectangle.Width;
-            if (this.mVScrollBarVisibility != ScrollBarVisibility.None)
+            if (this.mVScrollBarVisibility != ScrollBarVisibility.Never)
                 this.mSuggestedSize.Width += this.mVScrollBar.Width;
             this.mSuggestedSize.Width += this.Padding.Horizontal;
         }
@@ -2946,7 +2946,7 @@ namespace TELDEDOR.HostTools.Common.Controls
                 // At the append position a byte can only be added, never overwritten, so insert is
                 // forced.
                 if (newIndex == ElementCount) insertData = true;
-                if (!insertData || (mMaximumLength > 0 && ElementCount < mMaximumLength))
+                if (!insertData || mMaximumLength <= 0 || ElementCount < mMaximumLength)
                 {
                     // ElementGetData returns host byte order. ElementSetData converts back before
                     // writing, so newSubIndex addresses the element's bytes in host order.
@@ -3522,7 +3522,7 @@ namespace TELDEDOR.HostTools.Common.Controls
             MessageHandler.DebugEntry();
             base.OnSizeChanged(e);
             this.CalculateRegions();
-            if (this.VScrollBarVisibility != ScrollBarVisibility.None)
+            if (this.VScrollBarVisibility != ScrollBarVisibility.Never)
             {
                 mVScrollBar.Left = this.mInternalClientRectangle.Left + this.mInternalClientRectangle.Width;
                 mVScrollBar.Top = this.mInternalClientRectangle.Y;

@@ -1,0 +1,41 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TELDEDOR.HostTools.Common.Controls.Tests
+{
+  public class DataGridViewExTests
+  {
+    [Fact]
+    public void MergedCaptionsAddAHeaderBandThatClearingRemoves()
+    {
+      var grid = new DataGridViewEx { Size = new Size(400, 200) };
+      grid.EndInit();
+      grid.Columns.Add("a", "A");
+      grid.Columns.Add("b", "B");
+      grid.Columns.Add("c", "C");
+      using (Ui.Show(grid))
+      {
+        Assert.Equal(3, grid.MergeHeaders.Count);
+        int height = grid.ColumnHeadersHeight;
+
+        grid.MergeHeaders[0] = "Caption";
+        grid.MergeHeaders[1] = "Caption";
+        Assert.Equal(height + height * 3 / 4, grid.ColumnHeadersHeight);
+        using (var bitmap = new Bitmap(grid.Width, grid.Height))
+        {
+          grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, grid.Size));
+        }
+
+        grid.Columns.Add("d", "D");
+        Assert.Equal(4, grid.MergeHeaders.Count);
+        grid.Columns.RemoveAt(3);
+        Assert.Equal(string.Empty, grid.MergeHeaders[3]);
+
+        grid.MergeHeaders[0] = string.Empty;
+        grid.MergeHeaders[1] = string.Empty;
+        Assert.Equal(height, grid.ColumnHeadersHeight);
+      }
+    }
+  }
+}
