@@ -193,7 +193,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                     // Halve the bytes per line from _32 down to _8 and keep the first count whose
                     // suggested width fits. If none fits, the box is left at _8 and wider than the
                     // space.
-                    for (int bytesPerLine = (int)BytesPerLine._32; bytesPerLine >= (int)BytesPerLine._8; bytesPerLine /= 2)
+                    for (int bytesPerLine = (int)BytesPerLine.ThirtyTwo; bytesPerLine >= (int)BytesPerLine.Eight; bytesPerLine /= 2)
                     {
                         hextextBox1.ElementsDisplayedPerLine = (Common.Controls.BytesPerLine)bytesPerLine;
                         requiredSize.Width = hextextBox1.SuggestedSize.Width;
@@ -320,7 +320,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             hextextBox1.DataProvider = mDataProvider;
             Views = View.Text;
             hextextBox1.Padding = new Padding(2);
-            hextextBox1.ElementsDisplayedPerLine = BytesPerLine._8;
+            hextextBox1.ElementsDisplayedPerLine = BytesPerLine.Eight;
             hextextBox1.EndInit();
         }
         readonly private IDataProvider mDataProvider = new DynamicByteProvider(new byte[] { });

@@ -12,7 +12,7 @@ using System.Windows.Forms;
 namespace TELDEDOR.HostTools.ConfigApp.Controls
 {
     [TypeDescriptionProvider(typeof(System.ComponentModel.GeneralConcreteClassProvider))]
-    [System.ConcreteClass(typeof(ConcreteValueEditorBase))]
+    [ConcreteClass(typeof(ConcreteValueEditorBase))]
     public abstract partial class ValueEditorBase : UserControl
     {
         #region Fields
