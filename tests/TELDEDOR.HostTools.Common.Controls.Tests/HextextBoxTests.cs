@@ -86,13 +86,11 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
         Assert.Equal(16, box.SelectionStart);
         Assert.Equal(16, box.SelectionLength);
 
-        // Mono's Clipboard.GetDataObject gives null for an empty clipboard, which CanPaste
-        // does not expect; Windows gives an empty data object.
-        Clipboard.SetText("FF");
+        Clipboard.Clear();
         Click(box, MouseButtons.Right, 0, 0, 0);
         var menu = Field<ContextMenuStrip>(box.BuiltInContextMenu, "mContextMenuStrip");
         Assert.True(menu.Visible);
-        Assert.All(menu.Items.OfType<ToolStripMenuItem>(), item => Assert.True(item.Enabled));
+        Assert.Equal(new[] { true, true, false, true }, menu.Items.OfType<ToolStripMenuItem>().Select(item => item.Enabled));
         menu.Items.OfType<ToolStripMenuItem>().First(item => item.Text == "Cut").PerformClick();
         Assert.Equal(Enumerable.Range(0, 16).Select(i => (byte)i), provider.Data);
         Assert.Equal("10 11 12 13 14 15 16 17 18 19 1A 1B 1C 1D 1E 1F", Clipboard.GetText());

@@ -2555,6 +2555,8 @@ namespace TELDEDOR.HostTools.Common.Controls
                 if (!mDataProvider.SupportsInsert) return false;
                 if (!mDataProvider.SupportsDelete && SelectionLength > 0) return false;
                 IDataObject data = Clipboard.GetDataObject();
+                // Mono gives no data object at all for an empty clipboard.
+                if (data == null) return false;
                 if (data.GetDataPresent("BinaryData")) return true;
                 if (data.GetDataPresent(typeof(string))) return true;
                 return false;
