@@ -245,6 +245,17 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             return size;
         }
 
+        /// <summary>
+        /// A new font changes the size of the labels, so the editor is sized again.
+        /// </summary>
+        protected override void OnFontChanged(EventArgs e)
+        {
+            MessageHandler.DebugEntry();
+            base.OnFontChanged(e);
+            Size = ResizeControls();
+            MessageHandler.DebugExit();
+        }
+
         public void BeginInit()
         {
             MessageHandler.DebugEntry();

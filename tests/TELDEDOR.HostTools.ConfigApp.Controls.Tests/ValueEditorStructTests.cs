@@ -35,6 +35,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls.Tests
 
         var editors = Enumerable.Range(1, 7).Select(row => (ElementEditorBase)generic.Controls["add_generic_edit" + row]).ToList();
         Assert.Equal(new object[] { 0x1234UL, -5L, 2, "abc", 1UL, 2UL, 3UL }, editors.Select(e => e.Value));
+        Assert.All(editors, e => Assert.True(e.Width >= Build.Find<Label>(e).Max(label => label.Right)));
 
         Build.Enter(Build.Find<TextBox>(editors[0]).Single(), "BEEF");
         Build.Enter(Build.Find<TextBox>(editors[5]).Single(), "AA");
