@@ -24,8 +24,12 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
     {
       var horizontal = new HSeparator("Settings") { Width = 200 };
       var vertical = new VSeparator { Left = 250, Height = 100 };
-      using (Ui.Show(horizontal, vertical))
+      var untitled = new HSeparator { Top = 50, Width = 200 };
+      // Mono throws here on a null caption; inside Show it would only log and hang the form.
+      untitled.CreateControl();
+      using (Ui.Show(horizontal, vertical, untitled))
       {
+        Assert.True(PaintedPixels(untitled) > 0);
         int horizontalLine = PaintedPixels(horizontal);
         horizontal.Text = string.Empty;
         Assert.True(PaintedPixels(horizontal) > 0);

@@ -14,7 +14,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     #region Fields
 
     private int mHeight = 16; // this will be changed during onFontChanged()
-    private string mText;
+    private string mText = String.Empty;
 
     #endregion
     #region Properties
