@@ -12,7 +12,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
     public abstract class ElementEditorString : ElementEditorBase
     {
         #region Concrete definition of abstract base class
-        internal class ConcreteElementEditorString : ElementEditorBase
+        internal class ConcreteElementEditorString : ElementEditorString
         {
             public override Control EditControl
             {

@@ -63,6 +63,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls.Tests
       Assert.Equal("ConcreteStructEditorBase", TypeDescriptor.GetReflectionType(typeof(StructEditorBase)).Name);
       Assert.IsType<ValueEditorSimple>(TypeDescriptor.CreateInstance(null, typeof(ValueEditorSimple), null, null));
       Assert.Equal(typeof(ElementEditorStringOctet), TypeDescriptor.GetReflectionType(typeof(ElementEditorStringOctet)));
+      Assert.IsAssignableFrom<ElementEditorString>(TypeDescriptor.CreateInstance(null, typeof(ElementEditorString), null, null));
     }
   }
 }
