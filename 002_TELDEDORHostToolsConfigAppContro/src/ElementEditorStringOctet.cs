@@ -190,9 +190,9 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
 
                     Size requiredSize = preferredSize;
 
-                    // Halve the bytes per line from _32 down to _8 and keep the first count whose
-                    // suggested width fits. If none fits, the box is left at _8 and wider than the
-                    // space.
+                    // Halve the bytes per line from ThirtyTwo down to Eight and keep the first count
+                    // whose suggested width fits. If none fits, the box is left at Eight and wider
+                    // than the space.
                     for (int bytesPerLine = (int)BytesPerLine.ThirtyTwo; bytesPerLine >= (int)BytesPerLine.Eight; bytesPerLine /= 2)
                     {
                         hextextBox1.ElementsDisplayedPerLine = (Common.Controls.BytesPerLine)bytesPerLine;

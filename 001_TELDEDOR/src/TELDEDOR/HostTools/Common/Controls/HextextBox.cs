@@ -1794,7 +1794,7 @@ namespace TELDEDOR.HostTools.Common.Controls
             this.mInternalClientRectangle.Width -= this.Padding.Horizontal;
             this.mInternalClientRectangle.Height -= this.Padding.Vertical;
 
-            // The scroll bar's width is reserved whenever its visibility is not None, even while
+            // The scroll bar's width is reserved whenever its visibility is not Never, even while
             // Automatic mode has it hidden.
             if (this.mVScrollBarVisibility != ScrollBarVisibility.Never)
                 this.mInternalClientRectangle.Width -= this.mVScrollBar.Width;
