@@ -6,6 +6,19 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
 {
   public class DataGridViewExTests
   {
+    /// <summary>
+    /// Dark pixels in the upper right quarter of a column header: the caption centred over
+    /// columns A and B reaches there, a column's own left-aligned header text does not.
+    /// </summary>
+    private static int Ink(Bitmap bitmap, Rectangle header)
+    {
+      int count = 0;
+      for (int x = header.X + header.Width / 2; x < header.Right - 2; x++)
+        for (int y = header.Y; y < header.Y + header.Height / 2; y++)
+          if (bitmap.GetPixel(x, y).GetBrightness() < 0.5f) count++;
+      return count;
+    }
+
     [Fact]
     public void MergedCaptionsAddAHeaderBandThatClearingRemoves()
     {
@@ -25,6 +38,8 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
         using (var bitmap = new Bitmap(grid.Width, grid.Height))
         {
           grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, grid.Size));
+          Assert.True(Ink(bitmap, grid.GetCellDisplayRectangle(0, -1, false)) > 0);
+          Assert.Equal(0, Ink(bitmap, grid.GetCellDisplayRectangle(2, -1, false)));
         }
 
         grid.Columns.Add("d", "D");
