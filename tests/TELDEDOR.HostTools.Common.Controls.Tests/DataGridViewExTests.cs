@@ -20,7 +20,7 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
     }
 
     [Fact]
-    public void MergedCaptionsAddAHeaderBandThatClearingRemoves()
+    public void MergedCaptionsAddAHeaderBandFollowTheirColumnsAndClearingRemovesIt()
     {
       var grid = new DataGridViewEx { Size = new Size(400, 200) };
       grid.EndInit();
@@ -44,11 +44,19 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
 
         grid.Columns.Add("d", "D");
         Assert.Equal(4, grid.MergeHeaders.Count);
-        grid.Columns.RemoveAt(3);
-        Assert.Equal(string.Empty, grid.MergeHeaders[3]);
+        grid.MergeHeaders[3] = "Tail";
+        grid.Columns.RemoveAt(0);
+        Assert.Equal(new[] { "Caption", string.Empty, "Tail" }, grid.MergeHeaders);
+        using (var bitmap = new Bitmap(grid.Width, grid.Height))
+          grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, grid.Size));
+
+        int scrolls = 0;
+        grid.Scroll += (s, e) => scrolls++;
+        Ui.Raise(grid, "OnScroll", new ScrollEventArgs(ScrollEventType.SmallIncrement, 1));
+        Assert.Equal(1, scrolls);
 
         grid.MergeHeaders[0] = string.Empty;
-        grid.MergeHeaders[1] = string.Empty;
+        grid.MergeHeaders[2] = string.Empty;
         Assert.Equal(height, grid.ColumnHeadersHeight);
       }
     }

@@ -88,9 +88,11 @@ namespace System.Windows.Forms
     protected override void OnColumnRemoved(DataGridViewColumnEventArgs e)
     {
       base.OnColumnRemoved(e);
-      // Clears the entry rather than removing it, so the list keeps its length. The set event
-      // rechecks the header height.
-      mMergeHeaders[e.Column.Index] = String.Empty;
+      // Removes the column's entry, so the later entries move with their shifted columns. Clearing
+      // all columns reports each one by its old index, so the whole list goes then.
+      if (Columns.Count == 0) mMergeHeaders.Clear();
+      else mMergeHeaders.RemoveAt(e.Column.Index);
+      CheckMergeHeaders();
     }
 
     protected override void OnPaint(PaintEventArgs e)
@@ -127,13 +129,18 @@ namespace System.Windows.Forms
           rectClip.Width += colWidth;
         }
 
-        e.Graphics.Clip = new Region(rectClip);
-        e.Graphics.FillRectangle(new SolidBrush(Columns[i].HeaderCell.Style.BackColor), rectCell);
-        e.Graphics.DrawString(header,
-          ColumnHeadersDefaultCellStyle.Font,
-          new SolidBrush(ColumnHeadersDefaultCellStyle.ForeColor),
-          rectCell,
-          mStringFormat);
+        using (var clip = new Region(rectClip))
+        using (var backBrush = new SolidBrush(Columns[i].HeaderCell.Style.BackColor))
+        using (var foreBrush = new SolidBrush(ColumnHeadersDefaultCellStyle.ForeColor))
+        {
+          e.Graphics.Clip = clip;
+          e.Graphics.FillRectangle(backBrush, rectCell);
+          e.Graphics.DrawString(header,
+            ColumnHeadersDefaultCellStyle.Font,
+            foreBrush,
+            rectCell,
+            mStringFormat);
+        }
         // Resumes after the run so a merged caption is drawn once.
         i = j - 1;
       }
@@ -215,6 +222,7 @@ namespace System.Windows.Forms
 
     protected override void OnScroll(ScrollEventArgs e)
     {
+      base.OnScroll(e);
       var rectHeader = DisplayRectangle;
       rectHeader.Height = ColumnHeadersHeight;
       Invalidate(rectHeader);
