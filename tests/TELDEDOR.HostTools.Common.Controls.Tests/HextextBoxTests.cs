@@ -74,8 +74,13 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
     {
       var provider = new DynamicByteProvider(Enumerable.Range(0, 32).Select(i => (byte)i).ToArray());
       var box = NewBox(provider);
-      using (Ui.Show(box))
+      var empty = new HextextBox { Top = 160, Size = new Size(500, 150) };
+      empty.EndInit();
+      using (Ui.Show(box, empty))
       {
+        Click(empty, MouseButtons.Left, 0, 0, 0);
+        Assert.Equal(EditRegion.None, empty.EditRegion);
+
         Click(box, MouseButtons.Left, 1, 1, 1);
         Ui.Key(box, Keys.Right | Keys.Shift);
         Assert.Equal(17, box.SelectionStart);
@@ -95,6 +100,25 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
         Assert.Equal(Enumerable.Range(0, 16).Select(i => (byte)i), provider.Data);
         Assert.Equal("10 11 12 13 14 15 16 17 18 19 1A 1B 1C 1D 1E 1F", Clipboard.GetText());
         menu.Close();
+      }
+    }
+
+    [Fact]
+    public void TextPastesIntoTheCaretElementOfWideElements()
+    {
+      var provider = new DynamicByteProvider(new byte[] { 1, 2, 3, 4, 5, 6 });
+      var box = NewBox(provider);
+      box.ElementFormat = ElementFormat.BE16;
+      using (Ui.Show(box))
+      {
+        box.Focus();
+        Ui.Key(box, Keys.Tab);
+        Ui.Key(box, Keys.Right);
+        Ui.Key(box, Keys.Right);
+        Clipboard.SetText("AB");
+        Ui.Key(box, Keys.V | Keys.Control);
+        Assert.Equal(new byte[] { 1, 2, (byte)'A', (byte)'B', 3, 4, 5, 6 }, provider.Data.ToArray());
+        Assert.Equal(2, box.SelectionStart);
       }
     }
 

@@ -115,7 +115,7 @@ namespace TELDEDOR.HostTools.Common.Controls
         /// <summary>Gets or sets the radix used to display column header offsets.</summary>
         [Category("Appearance")]
         [Description("Gets or sets the radix used to display column header offsets.")]
-        [DefaultValue(ColHeaderRadix.Hexadecimal)]
+        [DefaultValue(ColHeaderRadix.Decimal)]
         [RefreshProperties(RefreshProperties.All)]
         public ColHeaderRadix ColHeaderRadix
         {
@@ -1447,6 +1447,7 @@ namespace TELDEDOR.HostTools.Common.Controls
         private void HextextBox_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button != MouseButtons.Left) return;
+            if (mDataProvider == null) return;
 
             mMouseButtonDown = true;
 
@@ -1785,7 +1786,11 @@ namespace TELDEDOR.HostTools.Common.Controls
             // Width and height of "A" serve as the cell size for all text. This assumes a
             // fixed-pitch font; the constructor sets Courier New. MeasureTrailingSpaces on
             // mStringFormat keeps separators and suffixes measured at full width.
-            SizeF sizef = this.CreateGraphics().MeasureString("A", this.Font, 100, mStringFormat);
+            SizeF sizef;
+            using (Graphics graphics = this.CreateGraphics())
+            {
+                sizef = graphics.MeasureString("A", this.Font, 100, mStringFormat);
+            }
             this.mFixedPitchCharSize = new Size((int)Math.Ceiling(sizef.Width), (int)Math.Ceiling(sizef.Height));
 
             this.mInternalClientRectangle = this.ClientRectangle;
@@ -2799,13 +2804,14 @@ namespace TELDEDOR.HostTools.Common.Controls
             {
                 ElementsDelete(mSelectionStart, SelectionLength);
             }
-            if (this.mMaximumLength > 0 && (ElementCount + text.Length) > this.mMaximumLength)
+            if (this.mMaximumLength > 0 && (ElementCount + text.Length / ElementLength) > this.mMaximumLength)
             {
-                text = text.Substring(0, (int)Math.Max(mMaximumLength - ElementCount, 0));
+                text = text.Substring(0, (int)Math.Max((mMaximumLength - ElementCount) * ElementLength, 0));
             }
-            // Characters become bytes through Encoding.Default, the system ANSI code page.
-            mDataProvider.Insert(mSelectionStart, Encoding.Default.GetBytes(text));
-            CaretSetLocation(mSelectionStart + text.Length, false);
+            // Characters become bytes through Encoding.Default, the system ANSI code page. The
+            // element index is turned into a byte offset, and the byte count back into elements.
+            mDataProvider.Insert(mSelectionStart * ElementLength, Encoding.Default.GetBytes(text));
+            CaretSetLocation(mSelectionStart + text.Length / ElementLength, false);
             SelectionClear();
             ScrollRowIntoView();
             CaretUpdate();
