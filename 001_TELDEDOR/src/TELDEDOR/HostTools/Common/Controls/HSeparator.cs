@@ -100,8 +100,8 @@ namespace TELDEDOR.HostTools.Common.Controls
     {
       base.OnFontChanged(e);
       // The height follows one line of the caption in the current font, so a larger font makes the
-      // separator taller.
-      Size sizeText = TextRenderer.MeasureText(mText, Font);
+      // separator taller. An empty caption measures as a space, since empty text measures 0 high.
+      Size sizeText = TextRenderer.MeasureText(String.IsNullOrEmpty(mText) ? " " : mText, Font);
       mHeight = sizeText.Height;
       // Setting Height goes through OnSizeChanged, which pins it to mHeight, so mHeight must be
       // updated first.
@@ -171,9 +171,10 @@ namespace TELDEDOR.HostTools.Common.Controls
     /// <param name="height">Height of the preferred initial size.</param>
     public HSeparator(string text, int left, int top, int width, int height) : base(text, left, top, width, height)
     {
-      // Init runs after the base constructor, so the passed width and height are replaced by 100 x
-      // 16, and the height then by mHeight.
+      // Init runs after the base constructor and sets 100 x 16, so the passed width is set again.
+      // The height stays mHeight.
       Init();
+      Width = width;
     }
 
     /// <summary>
@@ -200,6 +201,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public HSeparator(Control parent, string text, int left, int top, int width, int height) : base(parent, text, left, top, width, height)
     {
       Init();
+      Width = width;
     }
 	}
 }

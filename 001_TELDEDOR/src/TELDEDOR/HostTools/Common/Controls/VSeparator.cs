@@ -92,7 +92,7 @@ namespace TELDEDOR.HostTools.Common.Controls
 
     private void Init()
     {
-      SetStyle(ControlStyles.FixedHeight, true);
+      SetStyle(ControlStyles.FixedWidth, true);
       // Turning Selectable off keeps the separator from taking focus.
       SetStyle(ControlStyles.Selectable, false);
       // The width of 8 matches the width pinned in OnSizeChanged.
@@ -133,9 +133,10 @@ namespace TELDEDOR.HostTools.Common.Controls
     /// <param name="height">Height of the preferred initial size.</param>
     public VSeparator(string text, int left, int top, int width, int height) : base(text, left, top, width, height)
     {
-      // Init runs after the base constructor, so the passed width and height are replaced by 8 x
-      // 100.
+      // Init runs after the base constructor and sets 8 x 100, so the passed height is set again.
+      // The width stays 8.
       Init();
+      Height = height;
     }
 
     /// <summary>
@@ -162,6 +163,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public VSeparator(Control parent, string text, int left, int top, int width, int height) : base(parent, text, left, top, width, height)
     {
       Init();
+      Height = height;
     }
 
     #endregion
