@@ -28,7 +28,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public override SelectionRules SelectionRules
     { get { return (SelectionRules.Moveable | SelectionRules.Visible | SelectionRules.TopSizeable | SelectionRules.BottomSizeable); } }
 
-    private UpDownSpinnerDesigner()
+    public UpDownSpinnerDesigner()
     {
       AutoResizeHandles = true;
     }
