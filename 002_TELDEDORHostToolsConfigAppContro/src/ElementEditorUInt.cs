@@ -154,8 +154,12 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             {
                 //
                 // Negative values are reinterpreted as unsigned values of the width
-                // given by the metadata maximum.
+                // given by the metadata maximum. An Object[] gives its first pair's value.
                 //
+                if (value is Object[])
+                {
+                    value = ((KeyValuePair<string, Object>)((Object[])value)[0]).Value;
+                }
                 if (Metadata.Max > UInt32.MaxValue)
                 {
                     // Example: -1 becomes 0xFFFFFFFFFFFFFFFF here. It becomes 0xFFFFFFFF in the

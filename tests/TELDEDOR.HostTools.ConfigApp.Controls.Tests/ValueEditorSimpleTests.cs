@@ -38,6 +38,10 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls.Tests
         editor.Value = Value(0x800);
         Assert.False(editor.ValidateValue());
         Assert.Equal("2048 is an invalid value\r2048 is > maximum value (2047).\r", editor.ValidationErrors);
+
+        editor.Metadata = Build.Metadata("byte", SimpleElementTypes.Uint8, 0, 0xFF, "HEXADECIMAL");
+        editor.Value = Value(new object[] { new KeyValuePair<string, object>("byte", -1) });
+        Assert.Equal("FF", Build.Find<TextBox>(editor).Single().Text);
       }
     }
 
