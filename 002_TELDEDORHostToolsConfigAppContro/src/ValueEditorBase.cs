@@ -317,12 +317,15 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             MessageHandler.DebugEntry();
 
             // The old editor is detached before disposal so it cannot raise events into this
-            // control. Disposing it also takes it out of controlContainer.
+            // control. Disposing it also takes it out of controlContainer. The font set below is
+            // its own, so it is disposed with it.
             if (mElementEditor != null)
             {
                 mElementEditor.ValueChanged -= this.mElementEditor_ValueChanged;
                 mElementEditor.Enter -= this.mElementEditor_Enter;
+                Font oldFont = mElementEditor.Font;
                 mElementEditor.Dispose();
+                oldFont.Dispose();
             }
             mElementEditor = elementEditor;
             // For example "ElementEditorUInt:Value".
