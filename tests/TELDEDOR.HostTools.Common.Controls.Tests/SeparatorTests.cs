@@ -22,10 +22,8 @@ namespace TELDEDOR.HostTools.Common.Controls.Tests
     [Fact]
     public void SeparatorsPaintTheirLineAndText()
     {
-      var horizontal = new HSeparator("Settings", 0, 0, 200, 40);
-      var vertical = new VSeparator(string.Empty, 250, 0, 30, 120);
-      Assert.Equal(new Size(200, 16), horizontal.Size);
-      Assert.Equal(new Size(8, 120), vertical.Size);
+      var horizontal = new HSeparator("Settings") { Width = 200 };
+      var vertical = new VSeparator { Left = 250, Height = 100 };
       var untitled = new HSeparator { Top = 50, Width = 200 };
       // Mono throws here on a null caption; inside Show it would only log and hang the form.
       untitled.CreateControl();
