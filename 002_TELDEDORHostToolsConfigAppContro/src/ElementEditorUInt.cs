@@ -147,19 +147,17 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                 }
                 else
                 {
-                    tmpValue = Convert.ToUInt64(((KeyValuePair<string, Object>)((Object[])value)[0]).Value, System.Globalization.CultureInfo.InvariantCulture);
+                    // The pair's value replaces the array, so the overflow handler reads it too.
+                    value = ((KeyValuePair<string, Object>)((Object[])value)[0]).Value;
+                    tmpValue = Convert.ToUInt64(value, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             catch (OverflowException)
             {
                 //
                 // Negative values are reinterpreted as unsigned values of the width
-                // given by the metadata maximum. An Object[] gives its first pair's value.
+                // given by the metadata maximum.
                 //
-                if (value is Object[])
-                {
-                    value = ((KeyValuePair<string, Object>)((Object[])value)[0]).Value;
-                }
                 if (Metadata.Max > UInt32.MaxValue)
                 {
                     // Example: -1 becomes 0xFFFFFFFFFFFFFFFF here. It becomes 0xFFFFFFFF in the
