@@ -51,6 +51,12 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                 components.Dispose();
             }
             base.Dispose(disposing);
+            // The last element editor goes with the controls, but its font is the one that
+            // AddElementEditor made for it.
+            if (disposing && mElementEditor != null)
+            {
+                mElementEditor.Font.Dispose();
+            }
         }
 
         #endregion
