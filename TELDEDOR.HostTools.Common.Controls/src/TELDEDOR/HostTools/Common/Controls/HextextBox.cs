@@ -1272,7 +1272,7 @@ namespace TELDEDOR.HostTools.Common.Controls
             // Text is always empty and assignments are discarded. The data is reached through
             // DataProvider.
             get { return string.Empty; }
-            set { value = value; }
+            set { }
         }
 
         /// <summary>Gets or sets RightToLeft.</summary>
@@ -1500,9 +1500,7 @@ namespace TELDEDOR.HostTools.Common.Controls
         private Dictionary<Keys, KeyDownHandler> mKeyDownHandlers;
 
         /// <summary>
-        /// Built on first use. Keys are matched as key code OR modifier flags. Several entries
-        /// spell the key code as an OR of other Keys members with the same numeric value, noted per
-        /// entry below.
+        /// Built on first use. Keys are matched as key code OR modifier flags.
         /// </summary>
         private Dictionary<Keys, KeyDownHandler> KeyDownHandlers
         {
@@ -1512,55 +1510,41 @@ namespace TELDEDOR.HostTools.Common.Controls
                 {
                     mKeyDownHandlers = new Dictionary<Keys, KeyDownHandler>();
                     mKeyDownHandlers.Add(Keys.Home, GoToStartOfLine);
-                    // Keys.MButton | Keys.Space equals Keys.Home, so this entry is Ctrl+Home.
-                    mKeyDownHandlers.Add(Keys.MButton | Keys.Space | Keys.Control, GoToStartOfData);
+                    mKeyDownHandlers.Add(Keys.Home | Keys.Control, GoToStartOfData);
                     mKeyDownHandlers.Add(Keys.End, GoToEndOfLine);
-                    // Keys.LButton | Keys.RButton | Keys.Space equals Keys.End: Ctrl+End.
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.RButton | Keys.Space | Keys.Control, GoToEndOfData);
+                    mKeyDownHandlers.Add(Keys.End | Keys.Control, GoToEndOfData);
                     mKeyDownHandlers.Add(Keys.Left, GoToPreviousCharacter);
-                    // Keys.LButton | Keys.MButton | Keys.Space equals Keys.Left: Ctrl+Left.
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.MButton | Keys.Space | Keys.Control, GoToPreviousElement);
+                    mKeyDownHandlers.Add(Keys.Left | Keys.Control, GoToPreviousElement);
                     mKeyDownHandlers.Add(Keys.Right, GoToNextCharacter);
-                    // Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space equals Keys.Right:
-                    // Ctrl+Right.
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Control, GoToNextElement);
+                    mKeyDownHandlers.Add(Keys.Right | Keys.Control, GoToNextElement);
                     mKeyDownHandlers.Add(Keys.Up, GoToPreviousLine);
                     mKeyDownHandlers.Add(Keys.Down, GoToNextLine);
                     mKeyDownHandlers.Add(Keys.Prior, GoToPreviousPage);
                     mKeyDownHandlers.Add(Keys.Next, GoToNextPage);
-                    // Shift+Home. The next entries are the same key codes with Shift, or Shift and
-                    // Ctrl: Home, End, Left and Right.
-                    mKeyDownHandlers.Add(Keys.MButton | Keys.Space | Keys.Shift, SelectToStartOfLine);
-                    mKeyDownHandlers.Add(Keys.MButton | Keys.Space | Keys.Shift | Keys.Control, SelectToStartOfData);
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.RButton | Keys.Space | Keys.Shift, SelectToEndOfLine);
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.RButton | Keys.Space | Keys.Shift | Keys.Control, SelectToEndOfData);
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.MButton | Keys.Space | Keys.Shift, SelectToPreviousElement);
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.MButton | Keys.Space | Keys.Shift | Keys.Control, SelectToPreviousElement);
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift, SelectToNextElement);
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift | Keys.Control, SelectToNextElement);
-                    // Keys.RButton | Keys.MButton | Keys.Space equals Keys.Up: Shift+Up.
-                    mKeyDownHandlers.Add(Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift, SelectToPreviousLine);
-                    // Keys.Back | Keys.Space equals Keys.Down: Shift+Down.
-                    mKeyDownHandlers.Add(Keys.Back | Keys.Space | Keys.Shift, SelectToNextLine);
-                    // Keys.LButton | Keys.Space equals Keys.PageUp: Shift+PageUp.
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.Space | Keys.Shift, SelectToPreviousPage);
-                    // Keys.RButton | Keys.Space equals Keys.PageDown: Shift+PageDown.
-                    mKeyDownHandlers.Add(Keys.RButton | Keys.Space | Keys.Shift, SelectToNextPage);
+                    mKeyDownHandlers.Add(Keys.Home | Keys.Shift, SelectToStartOfLine);
+                    mKeyDownHandlers.Add(Keys.Home | Keys.Shift | Keys.Control, SelectToStartOfData);
+                    mKeyDownHandlers.Add(Keys.End | Keys.Shift, SelectToEndOfLine);
+                    mKeyDownHandlers.Add(Keys.End | Keys.Shift | Keys.Control, SelectToEndOfData);
+                    mKeyDownHandlers.Add(Keys.Left | Keys.Shift, SelectToPreviousElement);
+                    mKeyDownHandlers.Add(Keys.Left | Keys.Shift | Keys.Control, SelectToPreviousElement);
+                    mKeyDownHandlers.Add(Keys.Right | Keys.Shift, SelectToNextElement);
+                    mKeyDownHandlers.Add(Keys.Right | Keys.Shift | Keys.Control, SelectToNextElement);
+                    mKeyDownHandlers.Add(Keys.Up | Keys.Shift, SelectToPreviousLine);
+                    mKeyDownHandlers.Add(Keys.Down | Keys.Shift, SelectToNextLine);
+                    mKeyDownHandlers.Add(Keys.Prior | Keys.Shift, SelectToPreviousPage);
+                    mKeyDownHandlers.Add(Keys.Next | Keys.Shift, SelectToNextPage);
                     mKeyDownHandlers.Add(Keys.Back, HandleBackspace);
                     mKeyDownHandlers.Add(Keys.Delete, HandleDelete);
                     mKeyDownHandlers.Add(Keys.A | Keys.Control, HandleSelectAll);
                     mKeyDownHandlers.Add(Keys.X | Keys.Control, HandleCut);
-                    // Keys.RButton | Keys.MButton | Keys.Back | Keys.Space equals Keys.Delete, so
                     // Shift+Delete cuts like Ctrl+X.
-                    mKeyDownHandlers.Add(Keys.RButton | Keys.MButton | Keys.Back | Keys.Space | Keys.Shift, HandleCut);
+                    mKeyDownHandlers.Add(Keys.Delete | Keys.Shift, HandleCut);
                     mKeyDownHandlers.Add(Keys.C | Keys.Control, HandleCopy);
                     mKeyDownHandlers.Add(Keys.V | Keys.Control, HandlePaste);
-                    // Keys.LButton | Keys.MButton | Keys.Back | Keys.Space equals Keys.Insert, so
                     // Shift+Insert pastes like Ctrl+V.
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.MButton | Keys.Back | Keys.Space | Keys.Shift, HandlePaste);
+                    mKeyDownHandlers.Add(Keys.Insert | Keys.Shift, HandlePaste);
                     mKeyDownHandlers.Add(Keys.Tab, HandleTabForwards);
-                    // Keys.LButton | Keys.Back equals Keys.Tab: Shift+Tab.
-                    mKeyDownHandlers.Add(Keys.LButton | Keys.Back | Keys.Shift, HandleTabBackwards);
+                    mKeyDownHandlers.Add(Keys.Tab | Keys.Shift, HandleTabBackwards);
                     mKeyDownHandlers.Add(Keys.Insert, HandleToggleInsertMode);
                     mKeyDownHandlers.Add(Keys.Escape, SelectionClear);
                     // Pressing the Shift key itself also reports the Shift modifier, hence
@@ -1711,7 +1695,6 @@ namespace TELDEDOR.HostTools.Common.Controls
             if (mMouseButtonDown) return true;
             if (mShiftKeyDown) return true;
             mShiftKeyDown = true;
-            long selectionLength = this.SelectionLength;
             return true;
         }
 
@@ -1869,7 +1852,7 @@ namespace TELDEDOR.HostTools.Common.Controls
             this.mSuggestedSize.Height = mInternalClientRectangle.Height;
             if (this.mMaximumLength != 0)
             {
-                int rowCount = (int)Math.Ceiling((double)((double)this.mMaximumLength / newColumnCount));
+                int rowCount = (int)Math.Ceiling((double)this.mMaximumLength / newColumnCount);
                 if (mColHeaderVisible) rowCount++;
                 this.mSuggestedSize.Height = rowCount * this.mFixedPitchCharSize.Height;
                 this.mSuggestedSize.Height += 2;    // there seems to be 2 rows missing somewhere
@@ -3063,8 +3046,7 @@ namespace TELDEDOR.HostTools.Common.Controls
         /// </summary>
         private long GetLastDisplayElementIndex()
         {
-            long lastDisplayElementIndex = Math.Min(Math.Max(ElementCount, mMaximumLength), mMaxBytesVisible) - 1;
-            return lastDisplayElementIndex;
+            return Math.Min(Math.Max(ElementCount, mMaximumLength), mMaxBytesVisible) - 1;
         }
 
         /// <summary>
