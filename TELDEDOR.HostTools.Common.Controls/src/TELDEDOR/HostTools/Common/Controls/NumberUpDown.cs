@@ -118,7 +118,7 @@ namespace TELDEDOR.HostTools.Common.Controls
       TextBoxEdit.Width = Width - 4;
       // The spinner is null until InitializeComponent has run, so room is reserved for it only
       // once it exists.
-      if (upDownSpinner1 != default(UpDownSpinner))
+      if (upDownSpinner1 != null)
       {
         TextBoxEdit.Width -= upDownSpinner1.Width;
         // Reapplying the current alignment repositions both parts for the new Width.
@@ -143,7 +143,7 @@ namespace TELDEDOR.HostTools.Common.Controls
       MessageHandler.DebugEntry();
       MessageHandler.DebugEnhancedFormat("proposedSize={0}", proposedSize);
       Size size = base.GetPreferredSize(proposedSize);
-      if (upDownSpinner1 != default(UpDownSpinner))
+      if (upDownSpinner1 != null)
       {
         size.Width += upDownSpinner1.Width;
       }

@@ -85,7 +85,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     private void OnDownClick(EventArgs e)
     {
       // With no subscribers, a press does nothing.
-      if (DownClick != default(EventHandler)) DownClick(this, e);
+      if (DownClick != null) DownClick(this, e);
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     /// </param>
     private void OnUpClick(EventArgs e)
     {
-      if (UpClick != default(EventHandler)) UpClick(this, e);
+      if (UpClick != null) UpClick(this, e);
     }
 
     /// <summary>
@@ -117,7 +117,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     /// </param>
     private void OnTimerStarting(EventArgs e)
     {
-      if (TimerStarting != default(EventHandler)) TimerStarting(this, e);
+      if (TimerStarting != null) TimerStarting(this, e);
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     /// </param>
     private void OnTimerStarted(EventArgs e)
     {
-      if (TimerStarted != default(EventHandler)) TimerStarted(this, e);
+      if (TimerStarted != null) TimerStarted(this, e);
     }
 
     /// <summary>
@@ -143,7 +143,7 @@ namespace TELDEDOR.HostTools.Common.Controls
 
     private void RaiseTimerStopping(EventArgs e)
     {
-      if (TimerStopping != default(EventHandler)) TimerStopping(this, e);
+      if (TimerStopping != null) TimerStopping(this, e);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ namespace TELDEDOR.HostTools.Common.Controls
 
     private void RaiseTimerStopped(EventArgs e)
     {
-      if (TimerStopped != default(EventHandler)) TimerStopped(this, e);
+      if (TimerStopped != null) TimerStopped(this, e);
     }
 
     #endregion
@@ -367,7 +367,7 @@ namespace TELDEDOR.HostTools.Common.Controls
       MessageHandler.DebugEntry();
 
       base.OnParentChanged(e);
-      if (Parent != default(Control))
+      if (Parent != null)
       {
         // Takes the parent's color and font when attached. On removal Parent is null and the
         // current values stay.
@@ -431,7 +431,7 @@ namespace TELDEDOR.HostTools.Common.Controls
       OnTimerStarting(EventArgs.Empty);
 
       // StopTimer disposes the timer, so a new one is created for each repeat run.
-      if (mTimer == default(Timer))
+      if (mTimer == null)
       {
         mTimer = new Timer();
         mTimer.Tick += new EventHandler(TimerHandler);
@@ -457,11 +457,11 @@ namespace TELDEDOR.HostTools.Common.Controls
       RaiseTimerStopping(EventArgs.Empty);
 
       // The stopping and stopped events are raised even when no timer is running.
-      if (mTimer != default(Timer))
+      if (mTimer != null)
       {
         mTimer.Stop();
         mTimer.Dispose();
-        mTimer = default(Timer);
+        mTimer = null;
       }
 
       RaiseTimerStopped(EventArgs.Empty);
