@@ -51,7 +51,7 @@ namespace TELDEDOR.HostTools.Common.Controls
       // The getter always returns null and the setter discards the value, so no background image
       // is ever painted. The same pattern pins BackgroundImageLayout and AllowDrop below.
       get { return null; }
-      set { var temp = value; }
+      set { }
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public override ImageLayout BackgroundImageLayout
     {
       get { return ImageLayout.None; }
-      set { var temp = value; }
+      set { }
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public override bool AllowDrop
     {
       get { return false; }
-      set { var temp = value; }
+      set { }
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public static bool TabStop
     {
       get { return false; }
-      set { var temp = value; }
+      set { }
     }
 
     #endregion

@@ -23,7 +23,7 @@ namespace TELDEDOR.HostTools.Common.Controls
       // As in HSeparator, the getter is fixed and the setter discards the value. The same holds
       // for the properties below.
       get { return null; }
-      set { var temp = value; }
+      set { }
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public override ImageLayout BackgroundImageLayout
     {
       get { return ImageLayout.None; }
-      set { var temp = value; }
+      set { }
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public override bool AllowDrop
     {
       get { return false; }
-      set { var temp = value; }
+      set { }
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ namespace TELDEDOR.HostTools.Common.Controls
     public static bool TabStop
     {
       get { return false; }
-      set { var temp = value; }
+      set { }
     }
 
     #endregion
