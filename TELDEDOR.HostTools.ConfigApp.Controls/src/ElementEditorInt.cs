@@ -42,7 +42,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
         {
             get
             {
-                return ((NumberBox)(numberUpDown1)).FieldWidth;
+                return numberUpDown1.FieldWidth;
             }
             set
             {
@@ -52,11 +52,11 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                 {
                     throw new InvalidOperationException();
                 }
-                ((NumberBox)(numberUpDown1)).FieldWidth = value;
+                numberUpDown1.FieldWidth = value;
                 // Cache the box's limits as they stand after the width change, so MinimumValue,
                 // MaximumValue and AdditionalInformation report what the box enforces.
-                mMinimumValue = (long)((NumberBox)(numberUpDown1)).Minimum;
-                mMaximumValue = (long)((NumberBox)(numberUpDown1)).Maximum;
+                mMinimumValue = (long)numberUpDown1.Minimum;
+                mMaximumValue = (long)numberUpDown1.Maximum;
                 SetToolTip();
                 Size = ResizeControls();
             }
@@ -102,7 +102,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
 
             // The box's value is stored as a long, which is the form that SetValue and
             // ValidateValue read back.
-            mValue = (long)((NumberBox)(numberUpDown1)).Value;
+            mValue = (long)numberUpDown1.Value;
             OnValueChanged();
 
             MessageHandler.DebugExit();
@@ -116,9 +116,9 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
 
             // A null mValue converts to 0.
             long value = Convert.ToInt64(mValue, CultureInfo.InvariantCulture);
-            ((NumberBox)(numberUpDown1)).Value = value;
+            numberUpDown1.Value = value;
             // Returns false if the box holds a different value after the assignment.
-            bool result = ((NumberBox)(numberUpDown1)).Value == value;
+            bool result = numberUpDown1.Value == value;
             MessageHandler.DebugExit(result);
             return result;
         }
@@ -131,8 +131,8 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             // reports bad limits.
             mMinimumValue = metadata.Min;
             mMaximumValue = metadata.Max;
-            ((NumberBox)(numberUpDown1)).Minimum = mMinimumValue;
-            ((NumberBox)(numberUpDown1)).Maximum = mMaximumValue;
+            numberUpDown1.Minimum = mMinimumValue;
+            numberUpDown1.Maximum = mMaximumValue;
             MessageHandler.DebugExit(true);
             return true;
         }
@@ -140,7 +140,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
         protected internal override bool ActivateEditor()
         {
             MessageHandler.DebugEntry();
-            ((NumberBox)(numberUpDown1)).ValueChanged += numberUpDown1_ValueChanged;
+            numberUpDown1.ValueChanged += numberUpDown1_ValueChanged;
             MessageHandler.DebugExit(true);
             return true;
         }
@@ -197,30 +197,30 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                 // in NumberOfBits bits. For 16 bits the shift is 48 and the result is -32768. For
                 // 64 bits the shift is 0 and the full long range applies. A long shift count is
                 // taken mod 64.
-                long minIntNato = Int64.MinValue >> (BiggestFieldWidthAllowed - ((NumberBox)(numberUpDown1)).NumberOfBits);
-                if (Metadata.Min < minIntNato)
+                long minimumAllowable = Int64.MinValue >> (BiggestFieldWidthAllowed - numberUpDown1.NumberOfBits);
+                if (Metadata.Min < minimumAllowable)
                 {
                     string SpecificError = string.Format(
                         CultureInfo.InvariantCulture,
                         "Minimum value ({0}) < minimum permissible value for Int{1} ({2}).",
                         Metadata.Min,
                         Math.Abs(FieldWidth),
-                        minIntNato
+                        minimumAllowable
                         );
                     MessageHandler.DebugEnhancedFormat("Validation error: {0}", SpecificError);
                     ValidationErrors += SpecificError + "\r";
                 }
 
                 // For 16 bits, Int64.MaxValue >> 48 = 32767.
-                long maxIntNato = Int64.MaxValue >> (BiggestFieldWidthAllowed - ((NumberBox)(numberUpDown1)).NumberOfBits);
-                if (Metadata.Max > maxIntNato)
+                long maximumAllowable = Int64.MaxValue >> (BiggestFieldWidthAllowed - numberUpDown1.NumberOfBits);
+                if (Metadata.Max > maximumAllowable)
                 {
                     string SpecificError = string.Format(
                         CultureInfo.InvariantCulture,
                         "Maximum value ({0}) > maximum permissible value for Int{1} ({2}).",
                         Metadata.Max,
                         Math.Abs(FieldWidth),
-                        maxIntNato
+                        maximumAllowable
                         );
                     MessageHandler.DebugEnhancedFormat("Validation error: {0}", SpecificError);
                     ValidationErrors += SpecificError + "\r";
@@ -303,15 +303,15 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             this.numberUpDown1.Cursor = Cursors.IBeam;
             this.numberUpDown1.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
             this.numberUpDown1.ForeColor = SystemColors.WindowText;
-            ((NumberBox)(this.numberUpDown1)).Increment = 1UL;
+            this.numberUpDown1.Increment = 1UL;
             this.numberUpDown1.Location = new Point(3, 1);
-            ((NumberBox)(this.numberUpDown1)).Maximum = new decimal(new int[] { 32767, 0, 0, 0 });
-            ((NumberBox)(this.numberUpDown1)).Minimum = new decimal(new int[] { 32768, 0, 0, -2147483648 });
+            this.numberUpDown1.Maximum = new decimal(new int[] { 32767, 0, 0, 0 });
+            this.numberUpDown1.Minimum = new decimal(new int[] { 32768, 0, 0, -2147483648 });
             this.numberUpDown1.Name = "numberUpDown1";
-            ((NumberBox)(this.numberUpDown1)).Size = new Size(65, 20);
+            this.numberUpDown1.Size = new Size(65, 20);
             this.numberUpDown1.TabIndex = 2;
-            ((NumberBox)(this.numberUpDown1)).TextAlign = HorizontalAlignment.Right;
-            ((NumberBox)(this.numberUpDown1)).Value = new decimal(new int[] { 0, 0, 0, 0 });
+            this.numberUpDown1.TextAlign = HorizontalAlignment.Right;
+            this.numberUpDown1.Value = new decimal(new int[] { 0, 0, 0, 0 });
             // 
             // ElementEditorInt
             // 
