@@ -112,7 +112,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                     // NumberOfBits / 4. Example: 16 bits give "0x{0:X4} .. 0x{1:X4}", so limits 0
                     // and 255 show as "0x0000 .. 0x00FF".
                     range = string.Format(CultureInfo.InvariantCulture,
-                        "0x{{0:X{0}}} .. 0x{{1:X{0}}}", (int)numberUpDown1.NumberOfBits / 4);
+                        "0x{{0:X{0}}} .. 0x{{1:X{0}}}", numberUpDown1.NumberOfBits / 4);
                 }
                 else
                 {
@@ -185,11 +185,11 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
         {
             MessageHandler.DebugEntry();
 
-            UInt64 me = ExtractUint64(mValue);
-            this.numberUpDown1.Value = me;
+            UInt64 value = ExtractUint64(mValue);
+            this.numberUpDown1.Value = value;
 
             // True only when the control reports back exactly the value passed in.
-            bool result = (this.numberUpDown1.Value == me);
+            bool result = (this.numberUpDown1.Value == value);
             MessageHandler.DebugExit(result);
             return result;
         }
@@ -233,8 +233,8 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
             // control gets the same limits as the cached fields.
             this.mMinimumValue = (metadata.Min < 0) ? 0 : (UInt64)metadata.Min;
             this.mMaximumValue = (UInt64)metadata.Max;
-            this.numberUpDown1.Minimum = (UInt64)this.mMinimumValue;
-            this.numberUpDown1.Maximum = (UInt64)this.mMaximumValue;
+            this.numberUpDown1.Minimum = this.mMinimumValue;
+            this.numberUpDown1.Maximum = this.mMaximumValue;
 
             MessageHandler.DebugExit(true);
             return true;
@@ -362,9 +362,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                 }
             }
 
-            bool valid;
-
-            valid = String.IsNullOrEmpty(ValidationErrors);
+            bool valid = String.IsNullOrEmpty(ValidationErrors);
             MessageHandler.DebugExit(valid);
             return valid;
         }
