@@ -195,7 +195,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                     // than the space.
                     for (int bytesPerLine = (int)BytesPerLine.ThirtyTwo; bytesPerLine >= (int)BytesPerLine.Eight; bytesPerLine /= 2)
                     {
-                        hextextBox1.ElementsDisplayedPerLine = (Common.Controls.BytesPerLine)bytesPerLine;
+                        hextextBox1.ElementsDisplayedPerLine = (BytesPerLine)bytesPerLine;
                         requiredSize.Width = hextextBox1.SuggestedSize.Width;
                         if (requiredSize.Width <= preferredSize.Width)
                         {
@@ -255,7 +255,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                         "Maximum length ({0}) > maximum permissible length for {1} ({2}).",
                         Metadata.Max,
                         Metadata.SimpleType,
-                        (long)uint.MaxValue
+                        uint.MaxValue
                         );
                     MessageHandler.DebugEnhancedFormat("Validation error: {0}", SpecificError);
                     ValidationErrors += SpecificError + "\r";

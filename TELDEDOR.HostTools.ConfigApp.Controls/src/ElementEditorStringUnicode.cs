@@ -130,16 +130,16 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                     int lines = 1;
                     // Sample text of MaximumLength + 1 identical characters. Its measured width is
                     // the width the box reserves for a full value.
-                    string zzs = String.Empty.PadRight((int)MaximumLength + 1, '8');
+                    string sampleText = String.Empty.PadRight((int)MaximumLength + 1, '8');
 
-                    measured = TextRenderer.MeasureText(graphics, zzs, textBox1.Font);
+                    measured = TextRenderer.MeasureText(graphics, sampleText, textBox1.Font);
                     // Example: text 500 px wide in a 200 px container needs ceiling(2.5) = 3
                     // lines.
                     if (container.Width < measured.Width)
                     {
                         // The number of lines is determined by ceiling because we need to reserve
                         // enough space to show the requested number of chars.
-                        lines = (int)Math.Ceiling(((double)measured.Width / (double)container.Width));
+                        lines = (int)Math.Ceiling(((double)measured.Width / container.Width));
                     }
                     else
                     {
@@ -237,10 +237,8 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                 }
             }
 
-            bool valid;
-
             // Valid only when no check appended a message. Each message ends with "\r".
-            valid = String.IsNullOrEmpty(ValidationErrors);
+            bool valid = String.IsNullOrEmpty(ValidationErrors);
             MessageHandler.DebugExit(valid);
             return valid;
         }
@@ -249,11 +247,9 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
         {
             MessageHandler.DebugEntry();
 
-            String text = textBox1.Text;
-
             // Every text change, including text set from SetValue, is stored as the current value
             // and reported.
-            mValue = text;
+            mValue = textBox1.Text;
 
             OnValueChanged();
             MessageHandler.DebugExit();
