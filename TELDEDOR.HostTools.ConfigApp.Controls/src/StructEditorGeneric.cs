@@ -287,7 +287,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                             {
                                 Point location = new Point(LocationX(aIndentLevel), LocationY(aRow));
                                 Metadata modmeta = structField.MetaData;
-                                Int32 numBuckets = 0;
+                                Int32 numBits = 0;
                                 if (structField.MetaData.MetadataType == MetadataTypes.Enum)
                                 {
                                     el = new ElementEditorEnum();
@@ -303,22 +303,22 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                                          structField.MetaData.Format.ToUpperInvariant() == "UNSIGNED_DECIMAL" ||
                                          structField.MetaData.Format.ToUpperInvariant() == "HEXADECIMAL" )
                                 {
-                                    numBuckets = BitsForSimpleType(structField.MetaData.SimpleType);
-                                    if (numBuckets == 0)
+                                    numBits = BitsForSimpleType(structField.MetaData.SimpleType);
+                                    if (numBits == 0)
                                     {  // no fixed width for this type, so we will allocate 64 bits and chop off unneeded bits
-                                         numBuckets = 64;
+                                         numBits = 64;
                                     }
                                     // A narrower declared field width shrinks the range. Example:
                                     // a Uint32 with ElemBitWidth 12 uses 12 bits.
-                                    if (structField.ElemBitWidth > 0 && structField.ElemBitWidth < numBuckets)
+                                    if (structField.ElemBitWidth > 0 && structField.ElemBitWidth < numBits)
                                     {
-                                        numBuckets = structField.ElemBitWidth;
+                                        numBits = structField.ElemBitWidth;
                                     }
-                                    // This builds an all-ones mask of numBuckets bits. Example: 12
+                                    // This builds an all-ones mask of numBits bits. Example: 12
                                     // bits gives 0xFFF = 4095. With 64 bits the shift is zero and
                                     // the Int64 holds -1, which is why the comparisons below are
                                     // done as UInt64.
-                                    Int64 maxVal = (Int64)(0xFFFFFFFFFFFFFFFF >> (64 - numBuckets));
+                                    Int64 maxVal = (Int64)(0xFFFFFFFFFFFFFFFF >> (64 - numBits));
                                     Int64 minVal = 0; //seems to be the same for all unsigned types - struct could restrict other values
                                     // The struct's Min can only raise the lower bound, never lower
                                     // it below zero.
@@ -350,7 +350,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                                             structField.MetaData.ArrayMinLength,
                                             structField.MetaData.ArrayMaxLength,
                                             structField.MetaData.Description,
-                                            (Int64)minVal,
+                                            minVal,
                                             maxVal,
                                             MetadataTypes.None,
                                             structField.MetaData.Format.ToUpperInvariant() != "SIGNED_DECIMAL" ? structField.MetaData.Format : @"",
@@ -362,33 +362,33 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                                         modmeta.SetDetails(structField.MetaData.Details);                            
                                     }
                                     el = new ElementEditorUInt();
-                                    ((ElementEditorUInt)el).FieldWidth = numBuckets;
+                                    ((ElementEditorUInt)el).FieldWidth = numBits;
                                 }
                                 else if (structField.MetaData.SimpleType == SimpleElementTypes.Int8 ||
                                          structField.MetaData.SimpleType == SimpleElementTypes.Int16 ||
                                          structField.MetaData.SimpleType == SimpleElementTypes.Int32 ||
                                          structField.MetaData.SimpleType == SimpleElementTypes.Int64 )
                                 {
-                                    numBuckets = BitsForSimpleType(structField.MetaData.SimpleType);
-                                    if (numBuckets == 0)
+                                    numBits = BitsForSimpleType(structField.MetaData.SimpleType);
+                                    if (numBits == 0)
                                     { // no fixed width for this type, so we will allocate 64 bits and chop off unneeded bits
-                                        numBuckets = 64;
+                                        numBits = 64;
                                     }
-                                    if (structField.ElemBitWidth > 0 && structField.ElemBitWidth < numBuckets)
+                                    if (structField.ElemBitWidth > 0 && structField.ElemBitWidth < numBits)
                                     {
-                                        numBuckets = structField.ElemBitWidth;
+                                        numBits = structField.ElemBitWidth;
                                     }
                                     // An arithmetic shift keeps the sign of MinValue. Example: 8
-                                    // buckets gives max 127 and min -128.
-                                    Int64 maxVal = 0x7FFFFFFFFFFFFFFF >> (64 - numBuckets);
-                                    Int64 minVal = Int64.MinValue >> (64 - numBuckets);
+                                    // bits give max 127 and min -128.
+                                    Int64 maxVal = 0x7FFFFFFFFFFFFFFF >> (64 - numBits);
+                                    Int64 minVal = Int64.MinValue >> (64 - numBits);
                                     // With a 1-bit field the shifts give the range -1..0, so it is
                                     // replaced by 0..1. The width of 2 then becomes FieldWidth -2.
                                     if (structField.ElemBitWidth == 1)
                                     {  // boolean uses an Int, and 1 bit, so we fix the numbers up here
                                         maxVal = 1;
                                         minVal = 0;
-                                        numBuckets = 2;
+                                        numBits = 2;
                                     }
                                     if (minVal < structField.MetaData.Min)
                                     {  // if there is a min value restriction in the struct, we build a new metadata to enforce this
@@ -428,7 +428,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
                                         modmeta.SetDetails(structField.MetaData.Details);                            
                                     }
                                     el = new ElementEditorInt();
-                                    ((ElementEditorInt)el).FieldWidth = -numBuckets; // -ve so the sign is forced even if value is positive
+                                    ((ElementEditorInt)el).FieldWidth = -numBits; // -ve so the sign is forced even if value is positive
                                 }
                                 // When no branch matches, el stays null and no editor is made. The
                                 // row number is still used up, so edit names can skip rows and
