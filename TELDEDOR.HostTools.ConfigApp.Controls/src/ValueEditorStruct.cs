@@ -24,7 +24,7 @@ namespace TELDEDOR.HostTools.ConfigApp.Controls
         {
             MessageHandler.DebugEntry();
 
-            string configAppWildcard = "*" + ".ConfigApp." + "*.dll";
+            string configAppWildcard = "*.ConfigApp.*.dll";
             ImplementorsOf<StructEditorBase> structEditorPlugins = new ImplementorsOf<StructEditorBase>();
 
             foreach (Type implementor in structEditorPlugins.Find(configAppWildcard, new StructEditorAssemblyAttribute()))
